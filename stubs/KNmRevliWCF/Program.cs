@@ -31,13 +31,7 @@ namespace KNmRevliWCF
             ServiceEndpoint endpoint = host.AddServiceEndpoint(typeof(IKNmRevliWCF),
                 new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/IKNmRevliWCF");
             KnownTypesSerializerBehavior.ApplyTo(endpoint.Contract);
-            ServiceDebugBehavior debug = host.Description.Behaviors.Find<ServiceDebugBehavior>();
-            if (debug == null)
-            {
-                debug = new ServiceDebugBehavior();
-                host.Description.Behaviors.Add(debug);
-            }
-            debug.IncludeExceptionDetailInFaults = true;
+            host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
             host.Open();
             return host;
         }
