@@ -6,11 +6,9 @@ namespace KactusDiscovery
     // app.config, so the binding is built here: valueA is the server's host name, valueB its TCP port.
     public class ServiceWrapper<T>
     {
-        private readonly ChannelFactory<T> factory;
-
         public ServiceWrapper(string valueA, string valueB)
         {
-            factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
                 new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
             KnownTypesSerializerBehavior.ApplyTo(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
