@@ -54,6 +54,10 @@ namespace KNmRevliBD.Tests
             string error;
             Assert.Equal(1, server.ProgramLogin(new object[] { "ana", "" }, out dataOut, out error));
             Assert.Equal("Falta la contraseña", error);
+
+            host.Close();
+            Assert.Equal(1, server.ProgramLogin(new object[] { "ana", "secreto" }, out dataOut, out error));
+            Assert.NotEmpty(error);
         }
 
         [Fact]
