@@ -9,7 +9,7 @@ namespace KNmRevliBD
     [Guid("D644C825-1522-4EB0-898C-E9A8996EA8BD")]
     public interface IAppServerBridge
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
         int Generic(object pDataIN, out object pDataOUT);
         DateTime BuscarFechaServidor();

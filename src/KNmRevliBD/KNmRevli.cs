@@ -19,8 +19,8 @@ namespace KNmRevliBD
         private object g_data_in;
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public KNmRevli()
@@ -29,19 +29,19 @@ namespace KNmRevliBD
 
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
                 throw new COMException(g_Txterror);
             }
         }
 
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             ServiceWrapper<IKNmRevliWCF> service =
-            new ServiceWrapper<IKNmRevliWCF>(valueA, valueB);
+            new ServiceWrapper<IKNmRevliWCF>(host, port);
             com = service.Channel;
         }
 

@@ -3,13 +3,13 @@ using System.ServiceModel;
 namespace KactusDiscovery
 {
     // Opens the WCF channel to the Kactus application server. A DLL loaded through COM has no
-    // app.config, so the binding is built here: valueA is the server's host name, valueB its TCP port.
+    // app.config, so the binding is built here from the server's host name and TCP port.
     public class ServiceWrapper<T>
     {
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
             ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None),
-                new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+                new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
             KnownTypesSerializerBehavior.ApplyTo(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
