@@ -40,9 +40,7 @@ namespace KNmRevliBD
         {
             g_host = host;
             g_port = port;
-            ServiceWrapper<IKNmRevliWCF> service =
-            new ServiceWrapper<IKNmRevliWCF>(host, port);
-            com = service.Channel;
+            com = new ServiceWrapper<IKNmRevliWCF>(host, port).Channel;
         }
 
         private void OnChannelFaulted(object sender, EventArgs e)
