@@ -108,7 +108,7 @@ namespace KNmRevliBD
                 Params = "";
             }
             object[] ParamsWcf;
-            if ((Params is object[]) && !(Params is DBNull))
+            if (Params is object[])
             {
                 ParamsWcf = (object[])Params;
             }
