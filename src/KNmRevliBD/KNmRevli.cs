@@ -265,9 +265,9 @@ namespace KNmRevliBD
             {
                 throw new COMException(fe.Message);
             }
-            catch (CommunicationException fe)
+            catch (CommunicationException e)
             {
-                throw new COMException(fe.Message);
+                throw new COMException(e.Message);
             }
             catch (TimeoutException e)
             {
